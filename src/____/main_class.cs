@@ -1,0 +1,361 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+
+namespace WpfApp5
+{
+    public class main_class
+    {
+        private MainWindow _Form1 = null;
+
+        // デリゲートの定義
+        private delegate void del_mes(string mes_del, int select);
+
+        double time_double_g = 0.0f;
+
+        int video_count = 0;
+
+        System.Collections.ArrayList files_Arraylists = new System.Collections.ArrayList();
+
+
+        public main_class(MainWindow Window)
+        {
+            _Form1 = Window;
+        }
+
+        private string ffprog_audio(string path)
+        {
+            string result_audio = "";
+
+            try
+            {
+                System.Diagnostics.Process p = new System.Diagnostics.Process();
+
+                //出力を読み取れるようにする
+                p.StartInfo = new System.Diagnostics.ProcessStartInfo()
+                {
+                    FileName = "ffprobe.exe",
+
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardInput = false,
+
+
+                    CreateNoWindow = true,
+                    Arguments = "-i " + "\"" + path + "\"" + " -select_streams a:0 -show_entries stream=bit_rate",
+
+                };
+
+                p.Start();
+
+                // 標準出力の読み取り
+                result_audio = p.StandardOutput.ReadToEnd();
+
+                p.WaitForExit();
+
+                p.Close();
+
+
+            }
+            catch (Exception e)
+            {
+
+            }
+
+            System.Console.WriteLine(result_audio);
+
+            string wk_rex = "";
+
+            wk_rex = regexp_class.reg_chu_kan(result_audio, "bit_rate=([0-9]+)");
+
+            return wk_rex;
+        }
+
+        private double ffprog_video(string path)
+        {
+            double result_time = 0.0f;
+
+            string result_videos = "";
+
+            try
+            {
+                System.Diagnostics.Process p = new System.Diagnostics.Process();
+
+                //出力を読み取れるようにする
+                p.StartInfo = new System.Diagnostics.ProcessStartInfo()
+                {
+                    FileName = "ffprobe.exe",
+
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardInput = false,
+
+
+                    CreateNoWindow = true,
+                    Arguments = "-i " + "\"" + path + "\"" + "  -show_entries format=duration -of default=noprint_wrappers=1:nokey=1",
+
+                };
+
+                p.Start();
+
+                result_videos = p.StandardOutput.ReadToEnd();
+
+                p.WaitForExit();
+
+                p.Close();
+
+
+            }
+            catch (Exception e)
+            {
+
+            }
+
+            System.Console.WriteLine("@@" + result_videos);
+
+
+            if (string.IsNullOrEmpty(result_videos) == false)
+            {
+                try
+                {
+                    result_time = double.Parse(result_videos);
+                    result_time = Math.Floor(result_time);
+
+                }
+                catch (Exception e)
+                {
+
+                }
+            }
+
+
+
+            //更新された秒数
+            return result_time;
+        }
+
+
+        private void command(string path)
+        {
+            string wk_reg = "";
+
+            _Form1.Dispatcher.Invoke(new Action(() =>
+            {
+                wk_reg = _Form1.text_seiki.Text;
+
+                bool result = System.Text.RegularExpressions.Regex.IsMatch(wk_reg, wk_reg, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+
+
+            }));
+
+            video_count = video_count + 1;
+
+            double wktime = 0.0f;
+            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, path + "のビデオのビットレートを取得します。", 2);
+
+            wktime = ffprog_video(path);
+
+
+            time_double_g = time_double_g + wktime;
+
+            System.Console.WriteLine(time_double_g);
+
+
+            return;
+        }
+
+
+        private void folder_get(string folder_path)
+        {
+            var filenames = System.IO.Directory.GetFiles(folder_path, "*", System.IO.SearchOption.AllDirectories);
+
+            foreach (var filename in filenames)
+            {
+                if (System.IO.File.Exists(filename))
+                {
+                    files_Arraylists.Add(filename);
+
+                }
+
+
+                if (_Form1.stop_flag == false) { break; }
+
+            }
+
+
+
+            return;
+        }
+
+
+        private void main_loop(System.Collections.ArrayList files)
+        {
+            if (files.Count > 1)
+            {
+                _Form1.Dispatcher.Invoke(new Action(() =>
+                {
+                    _Form1.prog(0, 1);
+                    _Form1.prog(files.Count, 2);
+                }));
+
+            }
+
+            int count = 0;
+
+            foreach (string wkfile in files)
+            {
+                if (!_Form1.stop_flag) { return; }
+
+                count = count + 1;
+
+                if (files.Count > 1)
+                {
+                    _Form1.Dispatcher.Invoke(new Action(() =>
+                    {
+                        _Form1.prog(count, 3);
+
+                    }));
+
+                }
+
+                command(wkfile);
+            }
+
+
+
+        }
+
+        public void main_sub()
+        {
+            _Form1.stop_flag = true;
+
+            _Form1.end_flag = false;
+
+            foreach (var filename in _Form1.strFileName)
+            {
+                if (!_Form1.stop_flag) { return; }
+
+                // ファイルだった場合
+                if ((System.IO.File.Exists(filename) == true))
+                {
+                    files_Arraylists.Add(filename);
+
+                }
+
+                // フォルダだった場合
+                if ((System.IO.Directory.Exists(filename) == true))
+                {
+                    folder_get(filename);
+                }
+
+                if (_Form1.stop_flag == false) { break; }
+
+            }
+
+            if (files_Arraylists.Count > 0)
+            {
+                main_loop(files_Arraylists);
+            
+            }
+
+            // 終了のフラグを立てる
+            _Form1.end_flag = true;
+
+            TimeSpan totalTime = TimeSpan.FromSeconds(time_double_g);
+
+            TimeSpan meantTime = TimeSpan.FromSeconds(video_count > 0 ? time_double_g / video_count : 0.0);
+
+
+            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "終わりました。", 2);
+
+            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes), 2);
+
+
+            _Form1.Dispatcher.Invoke(new Action(() =>
+            {
+                _Form1.label_status.Content = String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes);
+
+            }));
+
+
+            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("平均再生時間: {0}時間 {1}分", meantTime.Hours + meantTime.Days * 24, meantTime.Minutes), 2);
+
+            return;
+        }
+
+
+        // 設定ファイルのチェックボックスを読み込む、bool型
+        private bool config_bool_read(string keyword, MainWindow _Form1)
+        {
+            bool result_config_keyword = false;
+
+
+            try
+            {
+                result_config_keyword = bool_to_text.to_bool(System.Configuration.ConfigurationManager.AppSettings.GetValues(@keyword)[0].ToString());
+
+            }
+            catch (Exception e)
+            {
+                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, e.Message + e.StackTrace, 2);
+
+            }
+
+            return result_config_keyword;
+        }
+
+
+        // 設定ファイルのチェックボックスを読み込む、int型
+        private int config_int_read(string keyword, MainWindow _Form1)
+        {
+            int result_config_keyword = 0;
+
+
+            try
+            {
+                result_config_keyword = int.Parse(System.Configuration.ConfigurationManager.AppSettings.GetValues(@keyword)[0].ToString());
+
+            }
+            catch (Exception e)
+            {
+                System.Console.WriteLine(e.Message + e.StackTrace);
+
+            }
+
+            return result_config_keyword;
+        }
+
+
+        private string config_text_read(string keyword)
+        {
+            string result_config_keyword = "";
+
+            try
+            {
+                System.Collections.Specialized.NameValueCollection config_text = System.Configuration.ConfigurationManager.AppSettings;
+
+                string[] key_pass = null;
+
+                key_pass = config_text.GetValues(@keyword);
+
+
+                result_config_keyword = key_pass[0].ToString();
+
+            }
+            catch (Exception e)
+            {
+                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, e.Message + e.StackTrace, 2);
+
+            }
+
+            return result_config_keyword;
+        }
+
+
+
+    }
+}
