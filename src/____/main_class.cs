@@ -142,15 +142,20 @@ namespace WpfApp5
         {
             string wk_reg = "";
 
+            bool result = true;
+
             _Form1.Dispatcher.Invoke(new Action(() =>
             {
                 wk_reg = _Form1.text_seiki.Text;
 
-                bool result = System.Text.RegularExpressions.Regex.IsMatch(wk_reg, wk_reg, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                result = System.Text.RegularExpressions.Regex.IsMatch(path, wk_reg, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 
 
             }));
+
+            // 正規表現に合わないファイルは数えない
+            if (result == false) { return; }
 
             video_count = video_count + 1;
 
