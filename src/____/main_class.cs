@@ -62,7 +62,7 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-
+                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
             }
 
             System.Console.WriteLine(result_audio);
@@ -111,7 +111,9 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-
+                // ffprobe.exeが動かない時は知らせて、0秒として数えないように-1を返す
+                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
+                return -1;
             }
 
             System.Console.WriteLine("@@" + result_videos);
@@ -121,7 +123,7 @@ namespace WpfApp5
             {
                 try
                 {
-                    result_time = double.Parse(result_videos);
+                    result_time = double.Parse(result_videos, System.Globalization.CultureInfo.InvariantCulture);
                     result_time = Math.Floor(result_time);
 
                 }
@@ -148,7 +150,16 @@ namespace WpfApp5
             {
                 wk_reg = _Form1.text_seiki.Text;
 
-                result = System.Text.RegularExpressions.Regex.IsMatch(path, wk_reg, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                try
+                {
+                    result = System.Text.RegularExpressions.Regex.IsMatch(path, wk_reg, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                }
+                catch (ArgumentException e)
+                {
+                    // 正規表現が誤っている時は知らせて、数えない
+                    _Form1.textbox_add("正規表現でエラー：" + e.Message, 2);
+                    result = false;
+                }
 
 
 
@@ -157,13 +168,15 @@ namespace WpfApp5
             // 正規表現に合わないファイルは数えない
             if (result == false) { return; }
 
-            video_count = video_count + 1;
-
             double wktime = 0.0f;
             _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, path + "のビデオのビットレートを取得します。", 2);
 
             wktime = ffprog_video(path);
 
+            // ffprobe.exeが動かなかったファイルは数えない
+            if (wktime < 0) { return; }
+
+            video_count = video_count + 1;
 
             time_double_g = time_double_g + wktime;
 
@@ -176,7 +189,22 @@ namespace WpfApp5
 
         private void folder_get(string folder_path)
         {
-            var filenames = System.IO.Directory.GetFiles(folder_path, "*", System.IO.SearchOption.AllDirectories);
+            string[] filenames = new string[0];
+
+            // 下のフォルダは一つずつ探して、読めないフォルダは知らせて飛ばす
+            try
+            {
+                filenames = System.IO.Directory.GetFiles(folder_path, "*", System.IO.SearchOption.TopDirectoryOnly);
+
+                foreach (var sub_folder in System.IO.Directory.GetDirectories(folder_path))
+                {
+                    folder_get(sub_folder);
+                }
+            }
+            catch (Exception e)
+            {
+                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, folder_path + "を読めません：" + e.Message, 2);
+            }
 
             foreach (var filename in filenames)
             {
