@@ -5,7 +5,7 @@ namespace WpfApp5.Tests
 {
     public class regexp_class_tests
     {
-        // main_class.ffprog_audio が ffprobe の出力から取り出すのと同じ形
+        // main_class.ffprobe_audio が ffprobe の出力から取り出すのと同じ形
         [Fact]
         public void reg_chu_kan_gives_group1_of_the_last_match_ignoring_case()
         {

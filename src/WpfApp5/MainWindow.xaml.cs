@@ -197,24 +197,24 @@ namespace WpfApp5
 
 
 
-        public void prog(int value, int selelct_c)
+        public void prog(int value, int select_c)
         {
 
             try
             {
 
-                if (selelct_c == 1)
+                if (select_c == 1)
                 {
                     prog_main.Minimum = value;
                 }
 
-                if (selelct_c == 2)
+                if (select_c == 2)
                 {
                     prog_main.Maximum = value;
                 }
 
 
-                if (selelct_c == 3)
+                if (select_c == 3)
                 {
                     if (prog_main.Maximum >= value)
                     {

@@ -26,7 +26,7 @@ namespace WpfApp5
             _Form1 = Window;
         }
 
-        private string ffprog_audio(string path)
+        private string ffprobe_audio(string path)
         {
             string result_audio = "";
 
@@ -74,7 +74,7 @@ namespace WpfApp5
             return wk_rex;
         }
 
-        private double ffprog_video(string path)
+        private double ffprobe_video(string path)
         {
             double result_time = 0.0f;
 
@@ -171,7 +171,7 @@ namespace WpfApp5
             double wktime = 0.0f;
             _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, path + "のビデオのビットレートを取得します。", 2);
 
-            wktime = ffprog_video(path);
+            wktime = ffprobe_video(path);
 
             // ffprobe.exeが動かなかったファイルは数えない
             if (wktime < 0) { return; }
@@ -300,7 +300,7 @@ namespace WpfApp5
 
             TimeSpan totalTime = TimeSpan.FromSeconds(time_double_g);
 
-            TimeSpan meantTime = TimeSpan.FromSeconds(video_count > 0 ? time_double_g / video_count : 0.0);
+            TimeSpan meanTime = TimeSpan.FromSeconds(video_count > 0 ? time_double_g / video_count : 0.0);
 
 
             _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "終わりました。", 2);
@@ -315,7 +315,7 @@ namespace WpfApp5
             }));
 
 
-            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("平均再生時間: {0}時間 {1}分", meantTime.Hours + meantTime.Days * 24, meantTime.Minutes), 2);
+            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("平均再生時間: {0}時間 {1}分", meanTime.Hours + meanTime.Days * 24, meanTime.Minutes), 2);
 
             return;
         }
