@@ -61,7 +61,7 @@ namespace WpfApp5
 
 
         // フォームがロードされた時
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainWindow_Loaded(object sender, EventArgs e)
         {
             read_config_file();
         }
@@ -236,14 +236,14 @@ namespace WpfApp5
         public MainWindow()
         {
             InitializeComponent();
-            Loaded += Form1_Load;
+            Loaded += MainWindow_Loaded;
 
-            Closed += new EventHandler(formClosing);
+            Closed += MainWindow_Closed;
 
         }
 
 
-        private void formClosing(object sender, EventArgs e)
+        private void MainWindow_Closed(object sender, EventArgs e)
         {
             save_config_file();
         }

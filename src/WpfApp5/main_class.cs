@@ -9,7 +9,7 @@ namespace WpfApp5
 {
     public class main_class
     {
-        private MainWindow _Form1 = null;
+        private MainWindow _main_window = null;
 
         // デリゲートの定義
         private delegate void del_mes(string mes_del, int select);
@@ -21,9 +21,9 @@ namespace WpfApp5
         System.Collections.ArrayList files_Arraylists = new System.Collections.ArrayList();
 
 
-        public main_class(MainWindow Window)
+        public main_class(MainWindow main_window)
         {
-            _Form1 = Window;
+            _main_window = main_window;
         }
 
         private string ffprobe_audio(string path)
@@ -62,7 +62,7 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
+                _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
             }
 
             System.Console.WriteLine(result_audio);
@@ -112,7 +112,7 @@ namespace WpfApp5
             catch (Exception e)
             {
                 // ffprobe.exeが動かない時は知らせて、0秒として数えないように-1を返す
-                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
+                _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, "ffprobe.exeでエラー：" + e.Message, 2);
                 return -1;
             }
 
@@ -146,9 +146,9 @@ namespace WpfApp5
 
             bool result = true;
 
-            _Form1.Dispatcher.Invoke(new Action(() =>
+            _main_window.Dispatcher.Invoke(new Action(() =>
             {
-                wk_reg = _Form1.text_seiki.Text;
+                wk_reg = _main_window.text_seiki.Text;
 
                 try
                 {
@@ -157,7 +157,7 @@ namespace WpfApp5
                 catch (ArgumentException e)
                 {
                     // 正規表現が誤っている時は知らせて、数えない
-                    _Form1.textbox_add("正規表現でエラー：" + e.Message, 2);
+                    _main_window.textbox_add("正規表現でエラー：" + e.Message, 2);
                     result = false;
                 }
 
@@ -169,7 +169,7 @@ namespace WpfApp5
             if (result == false) { return; }
 
             double wktime = 0.0f;
-            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, path + "のビデオのビットレートを取得します。", 2);
+            _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, path + "のビデオのビットレートを取得します。", 2);
 
             wktime = ffprobe_video(path);
 
@@ -203,7 +203,7 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, folder_path + "を読めません：" + e.Message, 2);
+                _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, folder_path + "を読めません：" + e.Message, 2);
             }
 
             foreach (var filename in filenames)
@@ -215,7 +215,7 @@ namespace WpfApp5
                 }
 
 
-                if (_Form1.stop_flag == false) { break; }
+                if (_main_window.stop_flag == false) { break; }
 
             }
 
@@ -229,10 +229,10 @@ namespace WpfApp5
         {
             if (files.Count > 1)
             {
-                _Form1.Dispatcher.Invoke(new Action(() =>
+                _main_window.Dispatcher.Invoke(new Action(() =>
                 {
-                    _Form1.prog(0, 1);
-                    _Form1.prog(files.Count, 2);
+                    _main_window.prog(0, 1);
+                    _main_window.prog(files.Count, 2);
                 }));
 
             }
@@ -241,15 +241,15 @@ namespace WpfApp5
 
             foreach (string wkfile in files)
             {
-                if (!_Form1.stop_flag) { return; }
+                if (!_main_window.stop_flag) { return; }
 
                 count = count + 1;
 
                 if (files.Count > 1)
                 {
-                    _Form1.Dispatcher.Invoke(new Action(() =>
+                    _main_window.Dispatcher.Invoke(new Action(() =>
                     {
-                        _Form1.prog(count, 3);
+                        _main_window.prog(count, 3);
 
                     }));
 
@@ -264,13 +264,13 @@ namespace WpfApp5
 
         public void main_sub()
         {
-            _Form1.stop_flag = true;
+            _main_window.stop_flag = true;
 
-            _Form1.end_flag = false;
+            _main_window.end_flag = false;
 
-            foreach (var filename in _Form1.strFileName)
+            foreach (var filename in _main_window.strFileName)
             {
-                if (!_Form1.stop_flag) { return; }
+                if (!_main_window.stop_flag) { return; }
 
                 // ファイルだった場合
                 if ((System.IO.File.Exists(filename) == true))
@@ -285,7 +285,7 @@ namespace WpfApp5
                     folder_get(filename);
                 }
 
-                if (_Form1.stop_flag == false) { break; }
+                if (_main_window.stop_flag == false) { break; }
 
             }
 
@@ -296,33 +296,33 @@ namespace WpfApp5
             }
 
             // 終了のフラグを立てる
-            _Form1.end_flag = true;
+            _main_window.end_flag = true;
 
             TimeSpan totalTime = TimeSpan.FromSeconds(time_double_g);
 
             TimeSpan meanTime = TimeSpan.FromSeconds(video_count > 0 ? time_double_g / video_count : 0.0);
 
 
-            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, "終わりました。", 2);
+            _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, "終わりました。", 2);
 
-            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes), 2);
+            _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes), 2);
 
 
-            _Form1.Dispatcher.Invoke(new Action(() =>
+            _main_window.Dispatcher.Invoke(new Action(() =>
             {
-                _Form1.label_status.Content = String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes);
+                _main_window.label_status.Content = String.Format("動画&音声{0}本の合計: {1}時間 {2}分", video_count.ToString(), totalTime.Hours + totalTime.Days * 24, totalTime.Minutes);
 
             }));
 
 
-            _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, String.Format("平均再生時間: {0}時間 {1}分", meanTime.Hours + meanTime.Days * 24, meanTime.Minutes), 2);
+            _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, String.Format("平均再生時間: {0}時間 {1}分", meanTime.Hours + meanTime.Days * 24, meanTime.Minutes), 2);
 
             return;
         }
 
 
         // 設定ファイルのチェックボックスを読み込む、bool型
-        private bool config_bool_read(string keyword, MainWindow _Form1)
+        private bool config_bool_read(string keyword, MainWindow _main_window)
         {
             bool result_config_keyword = false;
 
@@ -334,7 +334,7 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, e.Message + e.StackTrace, 2);
+                _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, e.Message + e.StackTrace, 2);
 
             }
 
@@ -343,7 +343,7 @@ namespace WpfApp5
 
 
         // 設定ファイルのチェックボックスを読み込む、int型
-        private int config_int_read(string keyword, MainWindow _Form1)
+        private int config_int_read(string keyword, MainWindow _main_window)
         {
             int result_config_keyword = 0;
 
@@ -381,7 +381,7 @@ namespace WpfApp5
             }
             catch (Exception e)
             {
-                _Form1.Dispatcher.Invoke((del_mes)_Form1.textbox_add, e.Message + e.StackTrace, 2);
+                _main_window.Dispatcher.Invoke((del_mes)_main_window.textbox_add, e.Message + e.StackTrace, 2);
 
             }
 
