@@ -106,11 +106,9 @@ namespace WpfApp5
 
                     string[] key_pass = null;
 
-                    bool_to_text bool_to_Text = new bool_to_text();
-
                     key_pass = config_text.GetValues(@"正規表現");
 
-                    text_seiki.Text = key_pass[0].ToString();
+                    text_seiki.Text = key_pass[0];
 
                 }
                 catch (Exception e)
@@ -179,11 +177,9 @@ namespace WpfApp5
 
                 string[] key_pass = null;
 
-                bool_to_text bool_to_Text = new bool_to_text();
-
                 key_pass = config_text.GetValues(@"正規表現");
 
-                text_seiki.Text = key_pass[0].ToString();
+                text_seiki.Text = key_pass[0];
 
             }
             catch (Exception e)

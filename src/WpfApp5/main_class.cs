@@ -67,11 +67,7 @@ namespace WpfApp5
 
             System.Console.WriteLine(result_audio);
 
-            string wk_rex = "";
-
-            wk_rex = regexp_class.reg_chu_kan(result_audio, "bit_rate=([0-9]+)");
-
-            return wk_rex;
+            return regexp_class.reg_chu_kan(result_audio, "bit_rate=([0-9]+)");
         }
 
         private double ffprobe_video(string path)
@@ -329,7 +325,7 @@ namespace WpfApp5
 
             try
             {
-                result_config_keyword = bool_to_text.to_bool(System.Configuration.ConfigurationManager.AppSettings.GetValues(@keyword)[0].ToString());
+                result_config_keyword = bool_to_text.to_bool(System.Configuration.ConfigurationManager.AppSettings.GetValues(keyword)[0]);
 
             }
             catch (Exception e)
@@ -350,7 +346,7 @@ namespace WpfApp5
 
             try
             {
-                result_config_keyword = int.Parse(System.Configuration.ConfigurationManager.AppSettings.GetValues(@keyword)[0].ToString());
+                result_config_keyword = int.Parse(System.Configuration.ConfigurationManager.AppSettings.GetValues(keyword)[0]);
 
             }
             catch (Exception e)
@@ -373,10 +369,10 @@ namespace WpfApp5
 
                 string[] key_pass = null;
 
-                key_pass = config_text.GetValues(@keyword);
+                key_pass = config_text.GetValues(keyword);
 
 
-                result_config_keyword = key_pass[0].ToString();
+                result_config_keyword = key_pass[0];
 
             }
             catch (Exception e)
